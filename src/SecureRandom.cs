@@ -35,12 +35,8 @@ namespace gandalf
 
         public override int Next()
         {
-            var data = new byte[4];
-            _rng.GetBytes(data);
-            // The mask clears the sign bit and the lowest bit, so results are non-negative and
-            // even.
-            var value = BitConverter.ToInt32(data, 0) & 0x7FFFFFFE;
-            return value;
+            // Any value in [0, int.MaxValue), odd or even.
+            return Next(0, int.MaxValue);
         }
 
         public override int Next(int maxValue)
