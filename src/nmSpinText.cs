@@ -131,11 +131,12 @@ namespace gandalf
                 int end = input.text.IndexOf("[/url]", start);
                 if (start != -1 && end != -1)
                 {
-                    // The address runs from five characters after "[url" to the first "]" in the
-                    // text, so "[url=x]a[/url]" gives address "x", anchor "a" and a 14-character
+                    // The address runs from five characters after "[url" to the first "]" after
+                    // it, so "[url=x]a[/url]" gives address "x", anchor "a" and a 14-character
                     // tag.
-                    string url = input.text.Substring(start + 5, input.text.IndexOf("]") - start - 5);
-                    string Anchor = input.text.Substring(input.text.IndexOf("]") + 1, end - input.text.IndexOf("]") - 1);
+                    int close = input.text.IndexOf("]", start);
+                    string url = input.text.Substring(start + 5, close - start - 5);
+                    string Anchor = input.text.Substring(close + 1, end - close - 1);
                     string tag = input.text.Substring(start, end - start + 6);
                     input.text = input.text.Replace(tag, "<a href=\"" + url + "\" target=\"_BLANK\">" + Anchor + "</a>");
                 }
@@ -151,8 +152,8 @@ namespace gandalf
 
         private nmSpinResuls _spin(nmSpinResuls input)
         {
-            // Runs at least once, and repeats while a group remains and no error is set.
-            do { regex(input); } while (isFinished(input));
+            // Runs while a group remains and no error is set.
+            while (isFinished(input)) { regex(input); }
             return (input);
         }
 
