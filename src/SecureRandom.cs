@@ -52,7 +52,7 @@ namespace gandalf
             }
             // Because NextDouble never reaches 1, maxValue is exclusive; equal bounds return
             // minValue.
-            int next = (int)Math.Floor(minValue + ((maxValue - minValue) * NextDouble()));
+            int next = (int)Math.Floor(minValue + (((long)maxValue - minValue) * NextDouble()));
             return next;
         }
 

@@ -245,7 +245,7 @@ namespace gandalf
 					}
 					catch (Exception ee)
 					{
-						_tools._debug(ee);
+						_debug(ee);
 						res = "";
 					}
 				}
@@ -281,7 +281,7 @@ namespace gandalf
 			}
 			catch (Exception ee)
 			{
-				_tools._debug(ee);
+				_debug(ee);
 				t = null;
 			}
 			if (!t.HasValue && default_value != -100000)
@@ -317,7 +317,7 @@ namespace gandalf
 				}
 				catch (Exception ee)
 				{
-					_tools._debug(ee);
+					_debug(ee);
 					res = false;
 				}
 			}

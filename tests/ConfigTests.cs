@@ -60,6 +60,13 @@ namespace gandalf
             Assert.True(config.GetValueBoolean("missing", true));
             Assert.False(config.GetValueBoolean("one", true));
             Assert.False(config.GetValueBoolean("empty", true));
+
+            // Without tools, as after deserialization, bad values still fall back.
+            var bare = new hbBaseConfig(null);
+            bare.Add("bad", "x");
+            Assert.Null(bare.GetValue_Integer("bad"));
+            Assert.False(bare.GetValueBoolean("bad", true));
+            Assert.Equal("", bare.GetValue_Secure("bad"));
         }
     }
 }
