@@ -153,18 +153,18 @@ namespace gandalf
         private nmSpinResuls _spin(nmSpinResuls input)
         {
             // Runs while a group remains and no error is set.
-            while (isFinished(input)) { regex(input); }
+            while (isUnfinished(input)) { spinGroup(input); }
             return (input);
         }
 
-        private bool isFinished(nmSpinResuls input)
+        private bool isUnfinished(nmSpinResuls input)
         {
             if (!string.IsNullOrWhiteSpace(input.error))
             { return false; }
             return Regex.IsMatch(input.text, @"{[^{}]+?}");
         }
 
-        private void regex(nmSpinResuls input)
+        private void spinGroup(nmSpinResuls input)
         {
             string replacement = "";
             List<string> list;
