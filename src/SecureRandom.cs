@@ -52,8 +52,7 @@ namespace gandalf
             }
             // Because NextDouble never reaches 1, maxValue is exclusive; equal bounds return
             // minValue.
-            int next = (int)Math.Floor(minValue + (((long)maxValue - minValue) * NextDouble()));
-            return next;
+            return (int)Math.Floor(minValue + (((long)maxValue - minValue) * NextDouble()));
         }
 
         public override double NextDouble()
@@ -62,8 +61,7 @@ namespace gandalf
             _rng.GetBytes(data);
             // Dividing by 2^32 keeps the result in [0, 1); the largest draw, uint.MaxValue, gives
             // 4294967295/4294967296, just under 1.
-            var value = BitConverter.ToUInt32(data, 0) / ((double)uint.MaxValue + 1);
-            return value;
+            return BitConverter.ToUInt32(data, 0) / ((double)uint.MaxValue + 1);
         }
 
         public override void NextBytes(byte[] data)

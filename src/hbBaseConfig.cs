@@ -271,8 +271,7 @@ namespace gandalf
 					res = _config_data[it];
 				}
 			}
-			int? t;
-			t = null;
+			int? t = null;
 			try
 			{
 				// Convert.ToInt32 throws on an empty string, so a missing key is logged here as an
@@ -288,7 +287,6 @@ namespace gandalf
 			{
 				t = default_value;
 			}
-			else return t;
 			return t;
 		}
 

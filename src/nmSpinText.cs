@@ -177,9 +177,8 @@ namespace gandalf
             {
                 // Strips the "#n" marker, so "{#3a|b}" splits into "{a" and "b}", whose braces are
                 // removed when the choice is used. Every "#3" inside the group is removed as well.
-                string temp = alt.Value.Replace(fixedCheck.Value.Substring(1), "");
                 list = new List<string>();
-                Explode("|", temp, list);
+                Explode("|", alt.Value.Replace(fixedCheck.Value.Substring(1), ""), list);
                 int spinNum = -1;
                 // A number too large for int, such as "#99999999999", falls back to group 0.
                 if (!int.TryParse(fixedCheck.Value.Substring(2), out spinNum))
@@ -202,8 +201,8 @@ namespace gandalf
 
                     // Key 0 holds the drawn option index and key 1 the option count, both as
                     // strings. Later groups with the same number reuse this index.
-                    dict[0] = (rnd.Next(0, list.Count)).ToString();
-                    dict[1] = (list.Count).ToString();
+                    dict[0] = rnd.Next(0, list.Count).ToString();
+                    dict[1] = list.Count.ToString();
                     fixedSpintax[spinNum] = dict;
                     validFixedSpin = true;
                 }
@@ -232,7 +231,7 @@ namespace gandalf
             {
                 list = new List<string>();
                 Explode("|", alt.Value, list);
-                replacement = Regex.Replace(list[(rnd.Next(0, list.Count))], "[{}]", "");
+                replacement = Regex.Replace(list[rnd.Next(0, list.Count)], "[{}]", "");
             }
             if (!string.IsNullOrWhiteSpace(alt.Value))
             {
@@ -254,10 +253,8 @@ namespace gandalf
             // one entry.
             while (text.IndexOf(delim) != -1)
             {
-                string temp = text.Substring(0, text.IndexOf(delim));
-                string t = text.Substring(text.IndexOf(delim) + delim.Length);
-                p_list.Add(temp);
-                text = t;
+                p_list.Add(text.Substring(0, text.IndexOf(delim)));
+                text = text.Substring(text.IndexOf(delim) + delim.Length);
             }
             p_list.Add(text);
         }
