@@ -9,7 +9,7 @@ namespace gandalf
 	[Serializable]
 	public class hbBaseConfig : IDisposable
 	{
-		protected System.Collections.Generic.Dictionary<string, string> _config_data;
+		protected Dictionary<string, string> _config_data;
 		/// <summary>
 		/// Not serialized, so it is null after deserialization. The _debug wrappers return early in
 		/// that case.
@@ -303,15 +303,15 @@ namespace gandalf
 				{
 					return res;
 				}
-				var z = _config_data[it];
+				var value = _config_data[it];
 				// если пусто возвращаем false
-				if (string.IsNullOrEmpty(z))
+				if (string.IsNullOrEmpty(value))
 					return false;
 				try
 				{
 					// Accepts "true" or "false" in any letter case. "1" or "yes" throws and yields
 					// false.
-					res = Convert.ToBoolean(z);
+					res = Convert.ToBoolean(value);
 				}
 				catch (Exception ee)
 				{
